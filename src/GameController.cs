@@ -10,6 +10,7 @@ public class GameController : MonoBehaviour
 		eSlingshotOn,
 		eShot,
 		eCameraBack,
+		ePostGame,
 		
 		eClearLevel,
 		eFaildLevel
