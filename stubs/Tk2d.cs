@@ -76,9 +76,16 @@ public class tk2dButton : MonoBehaviour
 		pressedSprite = pressed;
 	}
 
-	/// <summary>A tap: sends the wired message to the target.</summary>
-	public void Tap()
+	bool tapped;
+
+	/// <summary>A tap: the wired message goes to the target in this button's next Update, as a touch would.</summary>
+	public void Tap() { tapped = true; }
+
+	void Update()
 	{
+		if (!tapped)
+			return;
+		tapped = false;
 		if (hasParameter)
 			targetObject.SendMessage(messageName, parameter);
 		else
