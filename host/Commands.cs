@@ -98,12 +98,18 @@ namespace Host
 			if (GameObject.Find("GameController") != null)
 				output.WriteLine("state " + GameController.currentState + " next " + GameController.nextState);
 			output.WriteLine("cameras " + string.Join(" ", EnabledCameras().Select(c => c.name)));
-			foreach (var go in Runtime.Objects.Where(o => o.activeInHierarchy && (filter == null || o.name.Contains(filter))).ToList())
+			foreach (var go in Runtime.Objects.Where(o => o.activeInHierarchy && Matches(o, filter)).ToList())
 			{
 				var camera = ViewOf(go);
 				var screen = camera == null ? "off screen" : "screen " + camera.WorldToScreenPoint(go.transform.position);
 				output.WriteLine(go.name + " " + go.transform.position + " " + screen + Shows(go));
 			}
+		}
+
+		/// <summary>The object's name, or one of its parents' names, holds the filter.</summary>
+		static bool Matches(GameObject go, string filter)
+		{
+			return filter == null || go.name.Contains(filter) || (go.transform.parent != null && Matches(go.transform.parent.gameObject, filter));
 		}
 
 		static string Shows(GameObject go)

@@ -174,6 +174,7 @@ namespace Host
 			var unit = go.AddComponent<UnitController>();
 			unit.hitSprite = Scenes.Obj("Hit", go);
 			unit.flyAnimation = Animation("Fly", go, 0.5f, true);
+			unit.flyAnimation.GetComponent<tk2dAnimatedSprite>().playAutomatically = true;
 			unit.idleAAnimation = Animation("IdleA", go, 1, true);
 			unit.idleBAnimation = Animation("IdleB", go, 1, false);
 			unit.idleCAnimation = Animation("IdleC", go, 1, false);

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+	public enum CollisionDetectionMode { Discrete }
 
 	public class PhysicMaterial
 	{

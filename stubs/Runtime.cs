@@ -145,7 +145,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ThreadPriority { Low, BelowNormal, Normal, High }
+	public enum ThreadPriority { Low, Normal }
 
 	public static class Application
 	{

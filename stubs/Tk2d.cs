@@ -20,7 +20,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 	public float clipLength = 1;
 	public bool loop;
 	public bool playAutomatically;
-	public float clipTime;
+	float clipTime;
 	bool playing;
 
 	void Start()

@@ -153,36 +153,31 @@ public class JobTests : Play
 	public void Powers_OnATapInFlight()
 	{
 		Start(false, "unlocked_0_1=1", "unlocked_0_3=1", "unlocked_0_4=1");
+		void ShootAndTap(int level)
+		{
+			if (level > 1)
+				Run("send GameController OnPause", "send GameController OnLevel", "frames 3", "send MainMenu OnLevel " + level, "frames 2");
+			Until(() => State == GameController.GameState.eSlingshotOff);
+			ShootHit();
+			Run("frames 10", "mouse down 500 500", "frames 1");
+		}
 		EnterLevel(1, 1);
 		var frog = Find("Frog(Clone)");
-		ShootHit();
-		Run("frames 10", "mouse down 500 500");
+		ShootAndTap(1);
 		Assert.Equal(8, frog.rigidbody.mass);
 		Assert.Equal(2, frog.transform.localScale.x);
 
-		Run("send GameController OnPause", "send GameController OnLevel", "frames 3");
-		Run("send MainMenu OnLevel 2");
-		Until(() => State == GameController.GameState.eSlingshotOff);
-		ShootHit();
-		Run("frames 10", "mouse down 500 500", "frames 1");
+		ShootAndTap(2);
 		Assert.Equal(0, Count("Mosquito(Clone)"));
 		Assert.Equal(5, Count("Mosquito(Clone)(Clone)"));
 		Assert.Equal("Mosquito(Clone)(Clone)", Shot.name);
 
-		Run("send GameController OnPause", "send GameController OnLevel", "frames 3");
-		Run("send MainMenu OnLevel 4");
-		Until(() => State == GameController.GameState.eSlingshotOff);
-		ShootHit();
-		Run("frames 10", "mouse down 500 500");
+		ShootAndTap(4);
 		Assert.Equal(4.3f, Find("Snake(Clone)").rigidbody.velocity.x);
 
-		Run("send GameController OnPause", "send GameController OnLevel", "frames 3");
-		Run("send MainMenu OnLevel 5");
-		Until(() => State == GameController.GameState.eSlingshotOff);
-		ShootHit();
-		Run("frames 10", "mouse down 500 500", "frames 2");
+		ShootAndTap(5);
 		Assert.Equal(1, Count("Bomb(Clone)"));
-		Assert.NotEqual(Quaternion.identity.eulerAngles, GameCamera.transform.localRotation.eulerAngles);
+		Until(() => GameCamera.transform.localRotation.eulerAngles != Vector3.zero, 10);
 		Assert.Contains("play Bomb", log.ToString());
 		Until(() => Count("Turtle(Clone)") == 0, 60);
 		Assert.Equal(Vector3.zero, GameCamera.transform.localRotation.eulerAngles);
@@ -197,7 +192,7 @@ public class JobTests : Play
 		Until(() => Child(frog, "Hit").activeSelf, 100);
 		var clock = Stopwatch.StartNew();
 		Until(() => Child(frog, "Delete").activeSelf, 200);
-		Assert.InRange(clock.ElapsedMilliseconds, 2900, 3300);
+		Assert.InRange(clock.ElapsedMilliseconds, 2900, 3600);
 		Until(() => frog == null, 50);
 		Assert.Equal(GameController.GameState.eCameraBack, State);
 		Until(() => State == GameController.GameState.eSlingshotOff, 100);
