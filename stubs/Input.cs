@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Escape, UpArrow, DownArrow, LeftArrow }
+	public enum KeyCode { Escape, UpArrow, DownArrow, LeftArrow }
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 

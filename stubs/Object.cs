@@ -95,14 +95,6 @@ namespace UnityEngine
 					var value = field.GetValue(component);
 					if (value is Object reference && map.TryGetValue(reference, out var mapped))
 						field.SetValue(component, mapped);
-					else if (value is Object[] array)
-					{
-						var copy = (Object[])array.Clone();
-						for (int i = 0; i < copy.Length; i++)
-							if (copy[i] is not null && map.TryGetValue(copy[i], out var item))
-								copy[i] = item;
-						field.SetValue(component, copy);
-					}
 				}
 			}
 		}
@@ -184,7 +176,7 @@ namespace UnityEngine
 	{
 		public GameObject gameObject;
 		public new string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		internal override bool IsGone { get { return destroyed || gameObject.IsGone; } }
+		internal override bool IsGone { get { return gameObject.IsGone; } }
 		public Transform transform { get { return gameObject.transform; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public Collider collider { get { return gameObject.collider; } }

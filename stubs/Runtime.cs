@@ -27,7 +27,7 @@ namespace UnityEngine
 		public static string SceneName;
 		public static bool QuitRequested;
 
-		public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed); } }
+		public static IEnumerable<GameObject> Objects { get { return objects; } }
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
@@ -71,11 +71,8 @@ namespace UnityEngine
 			Physics.Step(Time.deltaTime);
 			Each("Update");
 
-			foreach (var obj in destroyQueue.ToList())
-				if (obj is GameObject go)
-					Remove(go);
-				else
-					obj.destroyed = true;
+			foreach (GameObject go in destroyQueue.ToList())
+				Remove(go);
 			destroyQueue.Clear();
 			Input.EndFrame();
 			if (pendingScene != null)
