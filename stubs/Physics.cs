@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics, kept plain: box colliders without rotation, bodies that sleep until
-// their velocity is set, OnCollisionEnter when two colliders start to overlap, and bodies that stop
-// on a collider without a rigidbody.
+// their velocity is set, OnCollisionEnter when two colliders start to overlap, and bodies pushed out
+// of a collider without a rigidbody: stopped on its top, else losing only the motion into it.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -130,7 +130,10 @@ namespace UnityEngine
 			return c.rigidbody != null ? c.rigidbody.velocity : Vector3.zero;
 		}
 
-		/// <summary>A moving body that meets a collider with no rigidbody stops at its surface and sleeps.</summary>
+		/// <summary>
+		/// A moving body that meets a collider with no rigidbody is pushed out to its surface: coming
+		/// down onto its top, it stops and sleeps; else it loses only the velocity that points into it.
+		/// </summary>
 		static void StopOn(Collider moving, Collider fixedCollider)
 		{
 			var body = moving.rigidbody;
@@ -139,12 +142,23 @@ namespace UnityEngine
 			Vector3 p = moving.transform.position, q = fixedCollider.transform.position;
 			Vector3 h = moving.HalfSize, k = fixedCollider.HalfSize;
 			float pushX = h.x + k.x - Mathf.Abs(p.x - q.x), pushY = h.y + k.y - Mathf.Abs(p.y - q.y);
+			Vector3 v = body.velocity;
+			bool onTop = pushY <= pushX && p.y >= q.y;
 			if (pushY <= pushX)
-				p.y += p.y >= q.y ? pushY : -pushY;
+			{
+				p.y += onTop ? pushY : -pushY;
+				v.y = onTop ? Mathf.Max(v.y, 0) : Mathf.Min(v.y, 0);
+			}
 			else
+			{
 				p.x += p.x >= q.x ? pushX : -pushX;
+				v.x = p.x >= q.x ? Mathf.Max(v.x, 0) : Mathf.Min(v.x, 0);
+			}
 			moving.transform.position = p;
-			body.Sleep();
+			if (onTop && body.velocity.y < 0)
+				body.Sleep();
+			else
+				body.velocity = v;
 		}
 	}
 }

@@ -112,6 +112,16 @@ public class RuleTests : Play
 	}
 
 	[Fact]
+	public void Physics_AUnitReleasedIntoTheGroundWhileRisingFliesOnAndItsTurnEnds()
+	{
+		EnterLevel(1, 1);
+		Run("mouse down 182 167", "mouse move 86 39", "mouse up 86 39");
+		Assert.Equal(GameController.GameState.eShot, State);
+		Until(() => State == GameController.GameState.eSlingshotOff, 500);
+		Assert.True(Vector2.Distance(Find("Turtle(Clone)").transform.position, Pouch) < 0.01f);
+	}
+
+	[Fact]
 	public void Slingshot_EndOfLevelChecksTheWinBeforeTheLoss()
 	{
 		EnterLevel(1, 1);
