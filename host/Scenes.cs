@@ -87,9 +87,9 @@ namespace Host
 				var updater = entry.AddComponent<LevelUpdater>();
 				updater.level = i - 1;
 				updater.lockedSprite = Obj("Locked", entry, x, y);
-				updater.starSprite1 = Sprite("Star1", entry, x - 0.1f, y - 0.1f, "StarRed", "StarBlack");
-				updater.starSprite2 = Sprite("Star2", entry, x, y - 0.1f, "StarRed", "StarBlack");
-				updater.starSprite3 = Sprite("Star3", entry, x + 0.1f, y - 0.1f, "StarRed", "StarBlack");
+				updater.starSprite1 = Sprite("Star1", entry, x - 0.1f, y - 0.1f, "StarBlack", "StarRed");
+				updater.starSprite2 = Sprite("Star2", entry, x, y - 0.1f, "StarBlack", "StarRed");
+				updater.starSprite3 = Sprite("Star3", entry, x + 0.1f, y - 0.1f, "StarBlack", "StarRed");
 			}
 			Button("Back", levels, -1.3f, -0.8f, menu, "OnBackChooseLocation");
 

@@ -57,14 +57,14 @@ public class JobTests : Play
 	[Fact]
 	public void LevelChooser_IgnoresLockedStageShowsLevelsOpensSiteAndBackSetsSwipe()
 	{
-		Start(false, "unlocked_1_0=1", "unlocked_0_1=1", "stars_0_0=3");
+		Start(false, "unlocked_1_0=1", "unlocked_0_1=1", "stars_0_0=1");
 		Run("send MainMenu OnPlay", "send MainMenu OnLocation 3");
 		Assert.False(Enabled("ChooseLevelCamera"));
 		Run("send MainMenu OnLocation 6");
 		Assert.Contains("open http", log.ToString());
 		Run("send MainMenu OnLocation 1");
 		Assert.True(Enabled("ChooseLevelCamera"));
-		Assert.Equal(new[] { "StarRed", "StarRed", "StarRed" }, new[] { "Star1", "Star2", "Star3" }.Select(s => Sprite(Child("Level1", s))));
+		Assert.Equal(new[] { "StarRed", "StarBlack", "StarBlack" }, new[] { "Star1", "Star2", "Star3" }.Select(s => Sprite(Child("Level1", s))));
 		Assert.False(Child("Level2", "Locked").activeSelf);
 		Assert.Equal("StarBlack", Sprite(Child("Level2", "Star1")));
 		Assert.True(Child("Level3", "Locked").activeSelf);
