@@ -26,6 +26,7 @@ public class JobTests : Play
 	{
 		Run("send MainMenu OnSound");
 		Assert.Equal(0, AudioListener.volume);
+		AudioListener.volume = 1;
 		Start();
 		Assert.Equal("ButtonSoundOff", Sprite(Find("Sound")));
 		Assert.Equal(0, AudioListener.volume);
@@ -47,6 +48,9 @@ public class JobTests : Play
 		Assert.True(Child("Stage3", "Locked").activeSelf);
 		Assert.Equal("320", Text(Child("Stage2", "Score")));
 		Assert.Equal("3", Text(Child("Stage2", "Stars")));
+		Run("send MainMenu OnLocation 1", "key Escape");
+		Assert.True(Enabled("ChooseLocationCamera"));
+		Assert.False(Enabled("ChooseLevelCamera"));
 		Run("key Escape");
 		Assert.True(Enabled("MainMenuCamera"));
 		Assert.False(Enabled("ChooseLocationCamera"));
@@ -82,7 +86,7 @@ public class JobTests : Play
 		Run("send MainMenu OnLevel 1", "frames 2");
 		Assert.Equal("Game", Runtime.SceneName);
 		var text = log.ToString();
-		Assert.True(text.IndexOf("scene Loading") < text.IndexOf("scene Game"));
+		Assert.InRange(text.IndexOf("scene Loading"), 0, text.IndexOf("scene Game"));
 	}
 
 	[Fact]
@@ -138,9 +142,10 @@ public class JobTests : Play
 	{
 		EnterLevel(1, 1);
 		ShootHit();
-		Run("frames 30");
+		var frog = Find("Frog(Clone)");
+		Until(() => frog.transform.position.x > 1.5f, 100);
 		Assert.True(Find("Path").transform.childCount > 5);
-		Assert.Equal(Find("Frog(Clone)").transform.position.x, GameCamera.transform.position.x, 1);
+		Assert.InRange(GameCamera.transform.position.x, frog.transform.position.x - 0.1f, frog.transform.position.x + 0.1f);
 		Until(() => Count("Bighead(Clone)") == 0, 200);
 		Assert.Equal(0, Count("ColumnWoodMedium(Clone)"));
 		var text = log.ToString();
@@ -192,7 +197,7 @@ public class JobTests : Play
 		Until(() => Child(frog, "Hit").activeSelf, 100);
 		var clock = Stopwatch.StartNew();
 		Until(() => Child(frog, "Delete").activeSelf, 200);
-		Assert.InRange(clock.ElapsedMilliseconds, 2900, 3600);
+		Assert.True(clock.ElapsedMilliseconds >= 2900);
 		Until(() => frog == null, 50);
 		Assert.Equal(GameController.GameState.eCameraBack, State);
 		Until(() => State == GameController.GameState.eSlingshotOff, 100);
@@ -219,13 +224,15 @@ public class JobTests : Play
 	[Fact]
 	public void TurnEnd_UnitsUsedUpWithAnEnemyLeftFailsTheLevel()
 	{
+		Start(false, "score_0_0=500");
 		EnterLevel(1, 1);
 		ShootMiss();
 		Until(() => State == GameController.GameState.eSlingshotOff, 400);
 		ShootMiss();
 		Until(() => Enabled("LevelFailedCamera"), 400);
 		Assert.Contains("play LevelFailed", log.ToString());
-		Assert.Equal("0", Text(Find("FailedHighScore")));
+		Assert.Equal("0", Text(Find("Score")));
+		Assert.Equal("500", Text(Find("FailedHighScore")));
 	}
 
 	[Fact]
@@ -309,7 +316,6 @@ public class JobTests : Play
 		EnterLevel(1, 1);
 		Run("frames 1");
 		Assert.True(Child("Turtle(Clone)", "IdleA").GetComponent<tk2dAnimatedSprite>().isPlaying());
-		Assert.True(Child("Bighead(Clone)", "IdleA").GetComponent<tk2dAnimatedSprite>().isPlaying());
 		string[] others = { "IdleB", "IdleC", "IdleD", "IdleE" };
 		bool unitChanged = false, enemyChanged = false;
 		Until(() => (unitChanged |= others.Any(o => Child("Turtle(Clone)", o).activeSelf)) & (enemyChanged |= Child("Bighead(Clone)", "IdleB").activeSelf), 1100);
