@@ -16,13 +16,18 @@ public class LevelUpdater : MonoBehaviour {
 	
 	public void UpdateLevel() {
 		AppModel appModel = AppModel.GetInstance();
-		// Locked levels hide all stars; unlocked levels show red stars up to the stored count, or
-		// three black stars when the count is zero.
+		// Locked levels hide all stars; unlocked levels show three black stars, red up to the
+		// stored count.
 		if(appModel.IsLevelUnlocked(level)) {
 			lockedSprite.SetActive(false);
 			int stars = appModel.GetStars(level);
-			// These checks are cumulative, so 3 stars activates all three sprites. Stars beyond
-			// the count are not deactivated here, so a sprite left active keeps its old state.
+			starSprite3.SetActive(true);
+			starSprite3.GetComponent<tk2dSprite>().spriteId = starSprite3.GetComponent<tk2dSprite>().GetSpriteIdByName("StarBlack");
+			starSprite2.SetActive(true);
+			starSprite2.GetComponent<tk2dSprite>().spriteId = starSprite2.GetComponent<tk2dSprite>().GetSpriteIdByName("StarBlack");
+			starSprite1.SetActive(true);
+			starSprite1.GetComponent<tk2dSprite>().spriteId = starSprite1.GetComponent<tk2dSprite>().GetSpriteIdByName("StarBlack");
+			// These checks are cumulative, so 3 stars turns all three sprites red.
 			if(stars >= 3) {
 				starSprite3.SetActive(true);
 				starSprite3.GetComponent<tk2dSprite>().spriteId = starSprite3.GetComponent<tk2dSprite>().GetSpriteIdByName("StarRed");
@@ -38,15 +43,6 @@ public class LevelUpdater : MonoBehaviour {
 				starSprite1.GetComponent<tk2dSprite>().spriteId = starSprite1.GetComponent<tk2dSprite>().GetSpriteIdByName("StarRed");
 			} 
 
-           
-            if(stars == 0) {
-				starSprite3.SetActive(true);
-				starSprite3.GetComponent<tk2dSprite>().spriteId = starSprite3.GetComponent<tk2dSprite>().GetSpriteIdByName("StarBlack");
-				starSprite2.SetActive(true);
-				starSprite2.GetComponent<tk2dSprite>().spriteId = starSprite2.GetComponent<tk2dSprite>().GetSpriteIdByName("StarBlack");
-				starSprite1.SetActive(true);
-				starSprite1.GetComponent<tk2dSprite>().spriteId = starSprite1.GetComponent<tk2dSprite>().GetSpriteIdByName("StarBlack");
-			} 
 		} else {
 			lockedSprite.SetActive(true);
 			starSprite1.SetActive(false);

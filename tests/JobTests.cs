@@ -61,19 +61,21 @@ public class JobTests : Play
 	[Fact]
 	public void LevelChooser_IgnoresLockedStageShowsLevelsOpensSiteAndBackSetsSwipe()
 	{
-		Start(false, "unlocked_1_0=1", "unlocked_0_1=1", "stars_0_0=1");
+		Start(false, "unlocked_1_0=1", "unlocked_0_1=1", "stars_0_0=2", "stars_1_0=1");
 		Run("send MainMenu OnPlay", "send MainMenu OnLocation 3");
 		Assert.False(Enabled("ChooseLevelCamera"));
 		Run("send MainMenu OnLocation 6");
 		Assert.Contains("open http", log.ToString());
 		Run("send MainMenu OnLocation 1");
 		Assert.True(Enabled("ChooseLevelCamera"));
-		Assert.Equal(new[] { "StarRed", "StarBlack", "StarBlack" }, new[] { "Star1", "Star2", "Star3" }.Select(s => Sprite(Child("Level1", s))));
+		Assert.Equal(new[] { "StarRed", "StarRed", "StarBlack" }, new[] { "Star1", "Star2", "Star3" }.Select(s => Sprite(Child("Level1", s))));
 		Assert.False(Child("Level2", "Locked").activeSelf);
 		Assert.Equal("StarBlack", Sprite(Child("Level2", "Star1")));
 		Assert.True(Child("Level3", "Locked").activeSelf);
 		Assert.False(Child("Level3", "Star1").activeSelf);
-		Run("send MainMenu OnBackChooseLocation", "send MainMenu OnLocation 2", "send MainMenu OnBackChooseLocation");
+		Run("send MainMenu OnBackChooseLocation", "send MainMenu OnLocation 2");
+		Assert.Equal(new[] { "StarRed", "StarBlack", "StarBlack" }, new[] { "Star1", "Star2", "Star3" }.Select(s => Sprite(Child("Level1", s))));
+		Run("send MainMenu OnBackChooseLocation");
 		Assert.True(Enabled("ChooseLocationCamera"));
 		Assert.Equal(1, Get<SwipeControl>("SwipeControl").currentValue);
 	}
