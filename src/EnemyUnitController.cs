@@ -104,9 +104,9 @@ public class EnemyUnitController : MonoBehaviour {
 		}
 		
 		// Если юнит слетает с поля
-		if(gameObject.transform.position.x > 8 || gameObject.transform.position.x < -1) {
-			// This runs every frame while off the field, so the death animation and sound restart
-			// until the unit is back in range.
+		if(currentState != EnemyUnitController.State.eDelete &&
+		   (gameObject.transform.position.x > 8 || gameObject.transform.position.x < -1)) {
+			// Only once: the death animation then plays to its end and the unit is removed.
 			ActivateDeleteState();
 		}
 		

@@ -168,6 +168,16 @@ public class RuleTests : Play
 	}
 
 	[Fact]
+	public void Enemy_KnockedOffTheFieldDiesOnceAndLeavesTheSlingshot()
+	{
+		EnterLevel(1, 1);
+		Find("Bighead(Clone)").transform.position = new Vector3(9, -3, -1);
+		Until(() => Count("Bighead(Clone)") == 0, 100);
+		Assert.Single(log.ToString().Split('\n'), l => l == "play BigheadDie");
+		Assert.Equal(1, Get<SlingshotController>("Slingshot").IsEndLevel());
+	}
+
+	[Fact]
 	public void Block_ScoresOnlyOverFiftyShowsOneTextInTwoSecondsAndBreaks()
 	{
 		EnterLevel(1, 1);
