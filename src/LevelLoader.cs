@@ -1,5 +1,6 @@
 using UnityEngine;
 using AssemblyCSharp;
+using System.Globalization;
 
 /// <summary>
 /// Builds a level from a line-oriented text file by keyword matching, not by a real parser: each
@@ -141,16 +142,15 @@ public class LevelLoader : MonoBehaviour
                     subType = 16;
                 }
 
-                // Only the first two comma-separated pieces are read, as x then y;
-                // parsePositionString drops signs, so negative coordinates load as positive.
+                // Only the first two comma-separated pieces are read, as x then y.
                 if(line.Contains("position\":[")) {
                     string[] items = line.Split(',');
-                    positionX = (float)System.Convert.ToDouble(parsePositionString(items[0])) / LevelLoader.normalizeX;
-                    positionY = (float)System.Convert.ToDouble(parsePositionString(items[1])) / LevelLoader.normalizeY;
+                    positionX = (float)System.Convert.ToDouble(parsePositionString(items[0]), CultureInfo.InvariantCulture) / LevelLoader.normalizeX;
+                    positionY = (float)System.Convert.ToDouble(parsePositionString(items[1]), CultureInfo.InvariantCulture) / LevelLoader.normalizeY;
                 }
 
                 if(line.Contains("rotation\":")) {
-                    rotationZ = (float)System.Convert.ToDouble(parsePositionString(line));
+                    rotationZ = (float)System.Convert.ToDouble(parsePositionString(line), CultureInfo.InvariantCulture);
                     // Snaps angles within 3 to 5 degrees of a right angle onto it; values outside
                     // these bands, or negative ones, pass through unchanged.
                     if(rotationZ >= 0.0f && rotationZ <= 5) {
@@ -210,8 +210,8 @@ public class LevelLoader : MonoBehaviour
                     
                 if(line.Contains("position\":[")) {
                     string[] items = line.Split(',');
-                    positionX = (float)System.Convert.ToDouble(parsePositionString(items[0])) / LevelLoader.normalizeX;
-                    positionY = (float)System.Convert.ToDouble(parsePositionString(items[1])) / LevelLoader.normalizeY;
+                    positionX = (float)System.Convert.ToDouble(parsePositionString(items[0]), CultureInfo.InvariantCulture) / LevelLoader.normalizeX;
+                    positionY = (float)System.Convert.ToDouble(parsePositionString(items[1]), CultureInfo.InvariantCulture) / LevelLoader.normalizeY;
                 }
                 if(line.Contains("}")) {
                     GameObject floor = LoadHills(subType);
@@ -225,7 +225,7 @@ public class LevelLoader : MonoBehaviour
                 // Only the slingshot's height is taken from the file; its x stays where the scene
                 // put it, and the offset here is -3.94 rather than -3.93.
                 if(line.Contains("Y")) {
-                    positionY = (float)System.Convert.ToDouble(parsePositionString(line)) / LevelLoader.normalizeY;
+                    positionY = (float)System.Convert.ToDouble(parsePositionString(line), CultureInfo.InvariantCulture) / LevelLoader.normalizeY;
                     slingshotObject.transform.position = new Vector3(slingshotObject.transform.position.x, positionY - 3.94f, 
                                                                      -1.0f);
                     slingshotObject.GetComponent<SlingshotController>().UpdateBeginPosition();
@@ -255,8 +255,8 @@ public class LevelLoader : MonoBehaviour
                     
                 if(line.Contains("position\":[")) {
                     string[] items = line.Split(',');
-                    positionX = (float)System.Convert.ToDouble(parsePositionString(items[0])) / LevelLoader.normalizeX;
-                    positionY = (float)System.Convert.ToDouble(parsePositionString(items[1])) / LevelLoader.normalizeY;
+                    positionX = (float)System.Convert.ToDouble(parsePositionString(items[0]), CultureInfo.InvariantCulture) / LevelLoader.normalizeX;
+                    positionY = (float)System.Convert.ToDouble(parsePositionString(items[1]), CultureInfo.InvariantCulture) / LevelLoader.normalizeY;
                 }
                 if(line.Contains("}")) {
                     GameObject enemy = LoadEnemies(type, helmet, subType);
@@ -282,8 +282,8 @@ public class LevelLoader : MonoBehaviour
                     
                 if(line.Contains("position\":[")) {
                     string[] items = line.Split(',');
-                    positionX = (float)System.Convert.ToDouble(parsePositionString(items[0])) / LevelLoader.normalizeX;
-                    positionY = (float)System.Convert.ToDouble(parsePositionString(items[1])) / LevelLoader.normalizeY;
+                    positionX = (float)System.Convert.ToDouble(parsePositionString(items[0]), CultureInfo.InvariantCulture) / LevelLoader.normalizeX;
+                    positionY = (float)System.Convert.ToDouble(parsePositionString(items[1]), CultureInfo.InvariantCulture) / LevelLoader.normalizeY;
                 }
                 if(line.Contains("}")) {
                     GameObject enemy = LoadUnits(type);
@@ -305,7 +305,7 @@ public class LevelLoader : MonoBehaviour
 
         char[] positionCharItems = position.ToCharArray();
         for (int i=0; i<positionCharItems.Length; i++) {
-            if(positionCharItems[i] >= '0' && positionCharItems[i] <= '9' || positionCharItems[i] == '.') {
+            if(positionCharItems[i] >= '0' && positionCharItems[i] <= '9' || positionCharItems[i] == '.' || positionCharItems[i] == '-') {
                 parseString.Append(positionCharItems[i]);
             }
         }

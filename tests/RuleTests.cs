@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using AssemblyCSharp;
@@ -24,11 +25,11 @@ public class RuleTests : Play
 			"\"elements\":[",
 			"{", "\"material\":\"glass\",", "\"Type\":1 ,", "\"position\":[400,40],", "\"rotation\":4", "},",
 			"{", "\"material\":\"stone\",", "\"Type\":10 ,", "\"position\":[420,40],", "\"rotation\":88", "},",
-			"{", "\"Type\":16 ,", "\"position\":[440,40],", "\"rotation\":45", "}", "],",
+			"{", "\"Type\":16 ,", "\"position\":[440,-40],", "\"rotation\":-45", "}", "],",
 			"\"hills\":[",
 			"{", "\"type\":0.0,", "\"position\":[1300,0]", "},", "{", "\"type\":0.1,", "\"position\":[1300,0]", "},",
 			"{", "\"type\":10,", "\"position\":[1300,0]", "},", "{", "\"type\":11,", "\"position\":[1300,0]", "}", "],",
-			"\"slingshot\":{", "\"Y\":100", "}", "}"));
+			"\"slingshot\":{", "\"Y\":100.5", "}", "}"));
 		try
 		{
 			EnterLevel(1, 1);
@@ -81,15 +82,19 @@ public class RuleTests : Play
 	[Fact]
 	public void LevelLoader_ReadsTypesRotationsHillsInheritedFieldsAndSlingshotHeight()
 	{
-		LoadTestLevel();
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { LoadTestLevel(); }
+		finally { CultureInfo.CurrentCulture = culture; }
 		Assert.Equal(0, Find("TriangleGlassMedium(Clone)").transform.rotation.eulerAngles.z);
 		Assert.Equal(90, Find("TriangleStoneLarge(Clone)").transform.rotation.eulerAngles.z, 3);
-		Assert.Equal(45, Find("TriangleRightStoneLarge(Clone)").transform.rotation.eulerAngles.z, 3);
+		Assert.Equal(315, Find("TriangleRightStoneLarge(Clone)").transform.rotation.eulerAngles.z, 3);
+		Assert.Equal(-40 / 179.75468f - 3.93f, Find("TriangleRightStoneLarge(Clone)").transform.position.y, 4);
 		foreach (var hill in new[] { "HillFullSmall", "HillFullMedium", "HillSquareMedium", "HillSquareLarge" })
 			Assert.Equal(1, Count(hill + "(Clone)"));
 		Assert.Equal(1, Get<EnemyUnitController>("TrexSmall(Clone)").armor);
 		Assert.Equal(1, Count("Snake(Clone)"));
-		Assert.Equal(100 / 179.75468f - 3.94f, Find("Slingshot").transform.position.y, 4);
+		Assert.Equal(100.5f / 179.75468f - 3.94f, Find("Slingshot").transform.position.y, 4);
 	}
 
 	[Fact]
