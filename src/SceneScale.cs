@@ -32,6 +32,7 @@ public class SceneScale : MonoBehaviour
 	public void SetScale(float scale)
 	{
 		currentScale = scale;
+		gameCamera.orthographicSize = currentScale;
 		UpdateHorizontalPosition();
 	}
 	

@@ -231,6 +231,8 @@ public class RuleTests : Play
 		scale.Scale(new Vector2(0, 0), new Vector2(0, 0));
 		Assert.Equal(2, GameCamera.orthographicSize);
 		Assert.Equal(-2, GameCamera.transform.position.y, 4);
+		scale.SetScale(1);
+		Assert.Equal(1, GameCamera.orthographicSize);
 	}
 
 	[Fact]
