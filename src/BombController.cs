@@ -20,7 +20,7 @@ public class BombController : MonoBehaviour {
 	void Start () {
 		gameCamera = GameObject.Find ("GameCamera");
 		lastUpdate = 0.0f;
-		lastCameraRotation = (float)0.05;
+		lastCameraRotation = 0.05f;
 	}
 	
 	void Update () {
@@ -29,17 +29,17 @@ public class BombController : MonoBehaviour {
 		// so the shake never stays on.
 		if(lastUpdate > TIMER) {
 			// Устанавливаем позицию камеры
-			gameCamera.transform.localRotation = Quaternion.Euler(new Vector3((float)0, 
-		                                                                 (float)0, 
-		                                                                 (float)0));			
+			gameCamera.transform.localRotation = Quaternion.Euler(new Vector3(0, 
+		                                                                 0, 
+		                                                                 0));			
 			Destroy(gameObject);
 		} else {
 			// Устанавливаем позицию камеры
-			gameCamera.transform.localRotation = Quaternion.Euler(new Vector3((float)0, 
-		                                                                 (float)0, 
-		                                                                 (float)(RandomUtils.Next(60) - 30)));
+			gameCamera.transform.localRotation = Quaternion.Euler(new Vector3(0, 
+		                                                                 0, 
+		                                                                 RandomUtils.Next(60) - 30));
 			// Заново инициализируем последний поворот
-			lastCameraRotation = (float)0;
+			lastCameraRotation = 0;
 			
 			// Обновляем переменные
 			lastCameraRotation += Time.deltaTime;

@@ -138,14 +138,14 @@ public class EnemyUnitController : MonoBehaviour {
 		}
 		else if(armor == 1) {
 			// Смотрим, не разбит ли был шлем
-			if(health <= maxHealth * (float)0.25) {
+			if(health <= maxHealth * 0.25f) {
 				helmet.active = false;
 				DiactivateAnimation();
 				currentState = EnemyUnitController.State.eHit;
 				hit.active = true;
 			}
 			// Шлем повреждён?
-			else if(health <= maxHealth * (float)0.5) {
+			else if(health <= maxHealth * 0.5f) {
 				helmet.active = false;
 				helmetDamage.active = true;
 			}

@@ -46,7 +46,7 @@ public class MainMenuController : MonoBehaviour
 		UpdateSoundButton();
 
         if(!createBackgroundSound) {
-            GameObject backgroundSound = (GameObject) GameObject.Instantiate((GameObject)this.backgroundSoundPrefab);
+            GameObject backgroundSound = (GameObject) GameObject.Instantiate(this.backgroundSoundPrefab);
             DontDestroyOnLoad(backgroundSound);
             createBackgroundSound = true;
         }

@@ -25,7 +25,7 @@ public class SceneMove : MonoBehaviour
 		// camera centred on x = 0 at start.
 		cameraWidth = Mathf.Abs(Camera.mainCamera.ScreenToWorldPoint(new Vector3(Camera.mainCamera.pixelWidth, 0, 0)).x * 2);
 		// World units per screen pixel, used to turn drag pixels into world distance.
-		pointInPixels = cameraWidth / (float)Camera.mainCamera.pixelWidth;
+		pointInPixels = cameraWidth / Camera.mainCamera.pixelWidth;
 		currentScale = 1.0f;
 	}
 	

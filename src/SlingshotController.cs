@@ -106,10 +106,10 @@ public class SlingshotController : MonoBehaviour {
 	private void UpdateSlingshotUp() {
 		// Gravity is set globally here, so it affects every rigidbody in the scene, not just the
 		// shot.
-		Physics.gravity = new Vector3(0, (float)-1.0, 0);
+		Physics.gravity = new Vector3(0, -1.0f, 0);
 		// Rest point of the sling pouch, 0.03 left and 0.35 above this object; the launch vector
 		// runs from the drag point to here, so a pull down-left fires up-right.
-		Vector3 currentPosition = new Vector3 (transform.position.x - (float)0.03, transform.position.y + (float)0.35, -(float)0.95);
+		Vector3 currentPosition = new Vector3 (transform.position.x - 0.03f, transform.position.y + 0.35f, -0.95f);
 		Vector3 transition = currentPosition - lastKnownPosition;
 		
 		shot.rigidbody.isKinematic = false;
@@ -117,7 +117,7 @@ public class SlingshotController : MonoBehaviour {
 		// gives a speed of 3.25 and straight down gives 2.5.
 		shot.rigidbody.velocity = new Vector3(transition.x * 6.5f,
 												transition.y * 5.0f,
-												(float)0);
+												0);
 		Debug.Log ("Velocity: " + shot.rigidbody.velocity);
 		isPressed = false;
 		ClearLinePosition();
@@ -136,9 +136,9 @@ public class SlingshotController : MonoBehaviour {
 	}
 	
 	private void UpdateSlingshotMove() {
-		Vector3 currentPosition = new Vector3 (transform.position.x - (float)0.03, transform.position.y + (float)0.35, -(float)0.95);
+		Vector3 currentPosition = new Vector3 (transform.position.x - 0.03f, transform.position.y + 0.35f, -0.95f);
 		lastKnownPosition = gameCamera.ScreenToWorldPoint (new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
-		lastKnownPosition = new Vector3 (lastKnownPosition.x, lastKnownPosition.y, -(float)0.95);
+		lastKnownPosition = new Vector3 (lastKnownPosition.x, lastKnownPosition.y, -0.95f);
 		
 		// Drags beyond MAX_DISTANCE are clamped onto a circle of that radius around the rest
 		// point, so the launch speed is capped; lastKnownPosition takes the clamped point so
@@ -152,12 +152,12 @@ public class SlingshotController : MonoBehaviour {
 			float vLengty = Mathf.Sqrt(v.x * v.x + v.y * v.y);
 			shot.transform.position = new Vector3(MAX_DISTANCE * (v.x / vLengty) + currentPosition.x, 
 			                                      MAX_DISTANCE * (v.y / vLengty) + currentPosition.y,
-			                                      -(float)0.95);
+			                                      -0.95f);
 			lastKnownPosition = shot.transform.position;
 		} else {
 			shot.transform.position = new Vector3 (lastKnownPosition.x, 
 			                                       lastKnownPosition.y, 
-			                                       -(float)0.95);
+			                                       -0.95f);
 		}
 		
 		UpdateLinePosition();
@@ -183,26 +183,26 @@ public class SlingshotController : MonoBehaviour {
 			
 			// The step is one twentieth of the gap, so the unit reaches the sling in about 20
 			// frames, spinning 18 degrees each frame.
-			offsetX = (transform.position.x - (float)0.03 - shot.transform.position.x) / COUNT_OFFSET_ITERATION;
-			offsetY = (transform.position.y + (float)0.35 - shot.transform.position.y) / COUNT_OFFSET_ITERATION;
+			offsetX = (transform.position.x - 0.03f - shot.transform.position.x) / COUNT_OFFSET_ITERATION;
+			offsetY = (transform.position.y + 0.35f - shot.transform.position.y) / COUNT_OFFSET_ITERATION;
 			rotationZ = 18;
 		}
-		Vector2 p1 = new Vector2 (transform.position.x - (float)0.03, transform.position.y + (float)0.35);
+		Vector2 p1 = new Vector2 (transform.position.x - 0.03f, transform.position.y + 0.35f);
 		Vector2 p2 = new Vector2 (shot.transform.position.x, shot.transform.position.y);
 		float distance2 = Vector2.Distance (p1, p2);
 		// Snaps into place once within 0.1 or once it has risen above the pouch, so an overshoot
 		// never leaves it moving away.
-		if ( distance2 < 0.1 || transform.position.y + (float)0.35 < shot.transform.position.y) {
-			shot.transform.position = new Vector3 ( transform.position.x - (float)0.03, 
-			                                        transform.position.y + (float)0.35, 
-			                                        -(float)1.0);
+		if ( distance2 < 0.1 || transform.position.y + 0.35f < shot.transform.position.y) {
+			shot.transform.position = new Vector3 ( transform.position.x - 0.03f, 
+			                                        transform.position.y + 0.35f, 
+			                                        -1.0f);
 			shot.transform.localEulerAngles = new Vector3 (0, 0, 0);
 			shot.rigidbody.isKinematic = false;
 			GameController.currentState = GameController.GameState.eSlingshotOff;
 		} else {
 			shot.transform.position = new Vector3 (shot.transform.position.x + offsetX, 
 			                                       shot.transform.position.y + offsetY, 
-			                                       -(float)0.95);
+			                                       -0.95f);
 			shot.transform.localEulerAngles = new Vector3 (0, 0, shot.transform.localEulerAngles.z + rotationZ);
 		}
 	}
@@ -230,11 +230,11 @@ public class SlingshotController : MonoBehaviour {
 	}
 	
 	private void ClearLinePosition() {
-		frontLineRenderer.SetPosition (1, new Vector3 (transform.position.x - (float)0.03,
-		                                               transform.position.y + (float)0.35,
+		frontLineRenderer.SetPosition (1, new Vector3 (transform.position.x - 0.03f,
+		                                               transform.position.y + 0.35f,
 		                                               -1));
-		backLineRenderer.SetPosition (1, new Vector3 (transform.position.x - (float)0.03,
-		                                               transform.position.y + (float)0.35,
+		backLineRenderer.SetPosition (1, new Vector3 (transform.position.x - 0.03f,
+		                                               transform.position.y + 0.35f,
 		                                               -1));
 	}
 	
