@@ -71,7 +71,7 @@ public class EnemyUnitController : MonoBehaviour {
 	void Update () {
 		// Проверяем время бездействия, когда оно превысило отведённое, меняем анимацию
 		if(currentState == EnemyUnitController.State.eIdleA && 
-		   	(lastIdle + 10000) <= TimeUtil.CurrentTimeMilliseconds()) {
+		   	(lastIdle + IDLE_TIME) <= TimeUtil.CurrentTimeMilliseconds()) {
 
 			idleA.active = false;
 			idleB.active = true;

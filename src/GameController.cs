@@ -243,11 +243,11 @@ public class GameController : MonoBehaviour
 	void OnNextLevel()
 	{
 		// Every 21st level ends a stage; after the fifth stage play returns to the main menu.
-		if ((AppModel.GetInstance().GetCurrentLevel()+1) % 21 == 0)
+		if ((AppModel.GetInstance().GetCurrentLevel()+1) % AppModel.LEVEL_COUNT == 0)
 		{
-			if (AppModel.GetInstance().GetCurrentStage() + 1 == 5)
+			if (AppModel.GetInstance().GetCurrentStage() + 1 == AppModel.STAGE_COUNT)
 			{
-				Loader.Load("MainMenuLocation");
+				Loader.Load(Loader.SCENE_MAIN_MENU_LOCATION);
 				return;
 			}
 			
@@ -280,7 +280,7 @@ public class GameController : MonoBehaviour
 	}
 	void OnLevel()
 	{
-		Loader.Load("MainMenuLevel");
+		Loader.Load(Loader.SCENE_MAIN_MENU_LEVEL);
 	}
 	void OnReload()
 	{

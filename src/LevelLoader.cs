@@ -56,16 +56,16 @@ public class LevelLoader : MonoBehaviour
         slingshotObject = GameObject.Find ("Slingshot");
 
         // Level indices wrap modulo 21, so level 21 loads the same file as level 0 of the stage.
-        LoadLevel (AppModel.GetInstance().GetCurrentStage(), AppModel.GetInstance().GetCurrentLevel() % 21);
+        LoadLevel (AppModel.GetInstance().GetCurrentStage(), AppModel.GetInstance().GetCurrentLevel() % AppModel.LEVEL_COUNT);
 
         GameController.currentState = GameController.GameState.eMoveToSlingshot;
     }
 
     public void LoadLevel() {
-        LoadLevel (AppModel.GetInstance().GetCurrentStage(), AppModel.GetInstance().GetCurrentLevel() % 21);
+        LoadLevel (AppModel.GetInstance().GetCurrentStage(), AppModel.GetInstance().GetCurrentLevel() % AppModel.LEVEL_COUNT);
     }
     public void ReloadLevel() {
-        LoadLevel (AppModel.GetInstance().GetCurrentStage(), AppModel.GetInstance().GetCurrentLevel() % 21);
+        LoadLevel (AppModel.GetInstance().GetCurrentStage(), AppModel.GetInstance().GetCurrentLevel() % AppModel.LEVEL_COUNT);
         gameObject.GetComponent<GameController> ().ShowUICamera ();
     }
 
@@ -97,11 +97,11 @@ public class LevelLoader : MonoBehaviour
             }
             if(searchMode == SEARCH_ELEMENT) {
                 if(line.Contains("stone")) {
-                    type = 1;
+                    type = ElementsFactory.STONE;
                 } else if(line.Contains("glass")) {
-                    type = 0;
+                    type = ElementsFactory.GLASS;
                 } else if(line.Contains("wood")) {
-                    type = 2;
+                    type = ElementsFactory.WOOD;
                 } 
                 // The trailing space is required: without it "Type\":1" would also match
                 // "Type\":10" through "Type\":16". The file must therefore place a space after the
@@ -232,13 +232,13 @@ public class LevelLoader : MonoBehaviour
                 }
             } else if(searchMode == SEARCH_ENEMIES) {
                 if(line.Contains("bighead")) {
-                    type = 0;
+                    type = EnemysFactory.BIG_HEAD;
                 } else if(line.Contains("treebraker")) {
-                    type = 1;
+                    type = EnemysFactory.TREE_BRAKER;
                 } else if(line.Contains("trex")) {
-                    type = 3;
+                    type = EnemysFactory.TREX;
                 } else if(line.Contains("treeshaker")) {
-                    type = 2;
+                    type = EnemysFactory.TREE_SHAKER;
                 }
                 if(line.Contains("helmet\":0")) {
                     helmet = 0;
@@ -313,96 +313,96 @@ public class LevelLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Maps a file subtype to a material (the type field) and a pair of factory indices; unknown
+    /// Maps a file subtype to a material (the type field), a shape and a size; unknown
     /// subtypes return null and Instantiate then throws.
     /// </summary>
     private GameObject LoadElements(int subType) {
         GameObject ret = null;
         switch(subType) {
         case 0:
-            ret = elementsFactory.GetElements(type, 2, 1);
+            ret = elementsFactory.GetElements(type, ElementsFactory.CUBE, ElementsFactory.MEDIUM);
             break;
         case 1:
-            ret = elementsFactory.GetElements(type, 3, 1);
+            ret = elementsFactory.GetElements(type, ElementsFactory.TRIANGLE, ElementsFactory.MEDIUM);
             break;
         case 2:
-            ret = elementsFactory.GetElements(type, 1, 1);
+            ret = elementsFactory.GetElements(type, ElementsFactory.COLUMN, ElementsFactory.MEDIUM);
             break;
         case 3:
-            ret = elementsFactory.GetElements(type, 1, 0);
+            ret = elementsFactory.GetElements(type, ElementsFactory.COLUMN, ElementsFactory.SMALL);
             break;
         case 4:
-            ret = elementsFactory.GetElements(type, 1, 2);
+            ret = elementsFactory.GetElements(type, ElementsFactory.COLUMN, ElementsFactory.LARGE);
             break;
         case 5:
-            ret = elementsFactory.GetElements(type, 1, 3);
+            ret = elementsFactory.GetElements(type, ElementsFactory.COLUMN, ElementsFactory.EXTRA_LARGE);
             break;
         case 6:
-            ret = elementsFactory.GetElements(type, 0, 1);
+            ret = elementsFactory.GetElements(type, ElementsFactory.BALL, ElementsFactory.MEDIUM);
             break;
         case 7:
-            ret = elementsFactory.GetElements(type, 2, 2);
+            ret = elementsFactory.GetElements(type, ElementsFactory.CUBE, ElementsFactory.LARGE);
             break;
         case 8:
-            ret = elementsFactory.GetElements(type, 2, 0);
+            ret = elementsFactory.GetElements(type, ElementsFactory.CUBE, ElementsFactory.SMALL);
             break;
         case 9:
-            ret = elementsFactory.GetElements(type, 3, 0);
+            ret = elementsFactory.GetElements(type, ElementsFactory.TRIANGLE, ElementsFactory.SMALL);
             break;
         case 10:
-            ret = elementsFactory.GetElements(type, 3, 2);
+            ret = elementsFactory.GetElements(type, ElementsFactory.TRIANGLE, ElementsFactory.LARGE);
             break;
         case 11:
-            ret = elementsFactory.GetElements(type, 4, 0);
+            ret = elementsFactory.GetElements(type, ElementsFactory.TRIANGLE_L, ElementsFactory.SMALL);
             break;
         case 12:
-            ret = elementsFactory.GetElements(type, 4, 1);
+            ret = elementsFactory.GetElements(type, ElementsFactory.TRIANGLE_L, ElementsFactory.MEDIUM);
             break;
         case 13:
-            ret = elementsFactory.GetElements(type, 4, 2);
+            ret = elementsFactory.GetElements(type, ElementsFactory.TRIANGLE_L, ElementsFactory.LARGE);
             break;
         case 14:
-            ret = elementsFactory.GetElements(type, 5, 0);
+            ret = elementsFactory.GetElements(type, ElementsFactory.TRIANGLE_R, ElementsFactory.SMALL);
             break;
         case 15:
-            ret = elementsFactory.GetElements(type, 5, 1);
+            ret = elementsFactory.GetElements(type, ElementsFactory.TRIANGLE_R, ElementsFactory.MEDIUM);
             break;
         case 16:
-            ret = elementsFactory.GetElements(type, 5, 2);
+            ret = elementsFactory.GetElements(type, ElementsFactory.TRIANGLE_R, ElementsFactory.LARGE);
             break;
         }
         return ret;
     }
     /// <summary>
-    /// Hill subtypes 0..2 map to group 3, then 3..11 map to groups 0..2 in runs of three; any other
-    /// value returns null.
+    /// Hill subtypes 0..2 map to the FULL hills, then 3..11 to LEFT, RIGHT and CENTER in runs of three
+    /// sizes; any other value returns null.
     /// </summary>
     private GameObject LoadHills(int type) {
         GameObject ret = null;
         if(type == 0) {
-            ret = hillsFactory.GetHill(3, 0);
+            ret = hillsFactory.GetHill(HillsFactory.FULL, HillsFactory.SMALL);
         } else if(type == 1) {
-            ret = hillsFactory.GetHill(3, 1);
+            ret = hillsFactory.GetHill(HillsFactory.FULL, HillsFactory.MEDIUM);
         } else if(type == 2) {
-            ret = hillsFactory.GetHill(3, 2);
+            ret = hillsFactory.GetHill(HillsFactory.FULL, HillsFactory.LARGE);
         } else if(type == 3) {
-            ret = hillsFactory.GetHill(0, 0);
+            ret = hillsFactory.GetHill(HillsFactory.LEFT, HillsFactory.SMALL);
         } else if(type == 4) {
-            ret = hillsFactory.GetHill(0, 1);
+            ret = hillsFactory.GetHill(HillsFactory.LEFT, HillsFactory.MEDIUM);
         } else if(type == 5) {
-            ret = hillsFactory.GetHill(0, 2);
+            ret = hillsFactory.GetHill(HillsFactory.LEFT, HillsFactory.LARGE);
         } else if(type == 6) {
-            ret = hillsFactory.GetHill(1, 0);
+            ret = hillsFactory.GetHill(HillsFactory.RIGHT, HillsFactory.SMALL);
         } else if(type == 7) {
-            ret = hillsFactory.GetHill(1, 1);
+            ret = hillsFactory.GetHill(HillsFactory.RIGHT, HillsFactory.MEDIUM);
         } else if(type == 8) {
-            ret = hillsFactory.GetHill(1, 2);
+            ret = hillsFactory.GetHill(HillsFactory.RIGHT, HillsFactory.LARGE);
         } else if(type == 9) {
-            ret = hillsFactory.GetHill(2, 0);
+            ret = hillsFactory.GetHill(HillsFactory.CENTER, HillsFactory.SMALL);
         } else if(type == 10) {
-            ret = hillsFactory.GetHill(2, 1);
+            ret = hillsFactory.GetHill(HillsFactory.CENTER, HillsFactory.MEDIUM);
         } else if(type == 11) {
-            ret = hillsFactory.GetHill(2, 2);
+            ret = hillsFactory.GetHill(HillsFactory.CENTER, HillsFactory.LARGE);
         }
         return ret;
     }

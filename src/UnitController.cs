@@ -19,7 +19,7 @@ public class UnitController : MonoBehaviour {
 	//Variaveis variadas
 	private const float CLOUD_UPDATE_TIME = 0.05F;
 	/// <summary>
-	/// Not read anywhere; the idle interval is written out as 10000 in UpdateIdleA.
+	/// Milliseconds between idle changes, plus a random part of up to the same.
 	/// </summary>
 	private const int IDLE_ANIMATION_TIME = 10000;
 	/// <summary>
@@ -178,13 +178,13 @@ public class UnitController : MonoBehaviour {
 			firstPlay = false;
 			idleAAnimation.GetComponent<tk2dAnimatedSprite>().PlayRandom();
 			// Adds up to 10000 ms, so the next idle change comes 10 to 20 s from now.
-			lastIdleAnimation = TimeUtil.CurrentTimeMilliseconds () + RandomUtils.Next (10000);
+			lastIdleAnimation = TimeUtil.CurrentTimeMilliseconds () + RandomUtils.Next (IDLE_ANIMATION_TIME);
 			Debug.Log ("Play");
 			return;
 		}
 		// Idle B to E play once; each update below switches back to idle A when its sprite stops
 		// playing.
-		if (lastIdleAnimation+10000 <= TimeUtil.CurrentTimeMilliseconds()) {
+		if (lastIdleAnimation+IDLE_ANIMATION_TIME <= TimeUtil.CurrentTimeMilliseconds()) {
 			//Inicia a variavel escolhe com um valor aletario entre 0 e 3
 			int escolhe = new System.Random().Next(4);
 			//Inicia parada do prefab IdleA
@@ -220,7 +220,7 @@ public class UnitController : MonoBehaviour {
 				break;
 			}
 			//Armazena o tempo da ultima animacao + um valor aleatorio entre 0 e 10000
-			lastIdleAnimation = TimeUtil.CurrentTimeMilliseconds () + RandomUtils.Next (10000);
+			lastIdleAnimation = TimeUtil.CurrentTimeMilliseconds () + RandomUtils.Next (IDLE_ANIMATION_TIME);
 		}
 	}
 
