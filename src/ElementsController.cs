@@ -47,14 +47,14 @@ public class ElementsController : MonoBehaviour {
 			// At most one hit text per two seconds per block, while score still counts every hit.
 			if (nextShowHitText >= 2.0f)
 			{
-				GameObject del = Instantiate(
+				GameObject textObject = Instantiate(
 				 hitText, 
 				 new Vector3( 
 					 gameObject.transform.position.x,
 					 gameObject.transform.position.y,
 					 gameObject.transform.position.z - 2),
 				 Quaternion.identity) as GameObject;
-				 del.GetComponent<HitTextController>().SetText(score);
+				 textObject.GetComponent<HitTextController>().SetText(score);
 				 nextShowHitText = 0.0f;
 			}
 			

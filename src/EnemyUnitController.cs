@@ -94,9 +94,9 @@ public class EnemyUnitController : MonoBehaviour {
 				lastIdle = TimeUtil.CurrentTimeMilliseconds() + RandomUtils.Next(IDLE_TIME);
 			}
 		} else if(currentState == EnemyUnitController.State.eDelete) {
-			tk2dAnimatedSprite idle = delete.GetComponent<tk2dAnimatedSprite>();
+			tk2dAnimatedSprite delAnim = delete.GetComponent<tk2dAnimatedSprite>();
 			
-			if(false == idle.isPlaying()) {
+			if(false == delAnim.isPlaying()) {
 				GameObject slingshot = GameObject.Find ("Slingshot");
 				slingshot.GetComponent<SlingshotController>().DeleteEnemyUnits(gameObject);
 				Destroy(gameObject);

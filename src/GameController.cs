@@ -109,11 +109,11 @@ public class GameController : MonoBehaviour
 			break;
 		}
 		
-		var materialsId = PlayerPrefs.GetString("deviceResolution");
+		var storedResolution = PlayerPrefs.GetString("deviceResolution");
 		var deviceResolution = string.Empty;
 		// Any stored resolution other than "@1x", including an empty one, loads the "@4x"
 		// background.
-		if (!materialsId.Equals("@1x"))
+		if (!storedResolution.Equals("@1x"))
 		{
 			deviceResolution = "@4x";
 		}

@@ -169,14 +169,14 @@ public class LevelLoader : MonoBehaviour
                 // Any line holding a closing brace spawns an object with the current field values,
                 // so each record must end with its own brace line.
                 if(line.Contains("}")) {
-                    GameObject floor = LoadElements(subType);
+                    GameObject element = LoadElements(subType);
                     // The -1.5 and -3.93 offsets shift file coordinates into the scene's frame; z
                     // -1 places the object in front of the background.
-                    GameObject top = (GameObject)Instantiate(floor, 
+                    GameObject instance = (GameObject)Instantiate(element, 
                                                     new Vector3(positionX - 1.5f, positionY - 3.93f, -1.0f), 
                                                     Quaternion.identity);
-                    top.transform.rotation = Quaternion.Euler(new Vector3(0,0,rotationZ));
-                    top.transform.parent = physicObjects.transform;
+                    instance.transform.rotation = Quaternion.Euler(new Vector3(0,0,rotationZ));
+                    instance.transform.parent = physicObjects.transform;
                 }
             } else if(searchMode == SEARCH_HILL) {
                 // Order matters: "type\":10" and "type\":11" also contain "type\":1", but since
@@ -214,8 +214,8 @@ public class LevelLoader : MonoBehaviour
                     positionY = (float)System.Convert.ToDouble(parsePositionString(items[1]), CultureInfo.InvariantCulture) / LevelLoader.normalizeY;
                 }
                 if(line.Contains("}")) {
-                    GameObject floor = LoadHills(subType);
-                    GameObject instance = (GameObject)Instantiate(floor, 
+                    GameObject hill = LoadHills(subType);
+                    GameObject instance = (GameObject)Instantiate(hill, 
                                                                   new Vector3(positionX - 1.5f, positionY - 3.93f, -1.0f), 
                                                                   Quaternion.identity);
                     instance.isStatic = true;
@@ -286,8 +286,8 @@ public class LevelLoader : MonoBehaviour
                     positionY = (float)System.Convert.ToDouble(parsePositionString(items[1]), CultureInfo.InvariantCulture) / LevelLoader.normalizeY;
                 }
                 if(line.Contains("}")) {
-                    GameObject enemy = LoadUnits(type);
-                    GameObject instance = (GameObject)Instantiate(enemy, 
+                    GameObject unit = LoadUnits(type);
+                    GameObject instance = (GameObject)Instantiate(unit, 
                                                                   new Vector3(positionX - 1.5f, positionY - 3.93f, -0.5f), 
                                                                   Quaternion.identity);
                     instance.transform.parent = physicObjects.transform;
