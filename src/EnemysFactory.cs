@@ -12,11 +12,11 @@ public class EnemysFactory : MonoBehaviour {
 	/// </summary>
 	public GameObject GetEnemy(int type, int helmet, int size){
 		if(size == 0){
-			GameObject enemy = Resources.Load("Prefab/Units/Enemy/"+ConverTypeToString(type)+"Small") as GameObject;
+			GameObject enemy = Resources.Load("Prefab/Units/Enemy/"+ConvertTypeToString(type)+"Small") as GameObject;
 			enemy.GetComponent<EnemyUnitController>().armor = helmet;
 			return enemy;
 		}
-		GameObject enemyNormal = Resources.Load("Prefab/Units/Enemy/"+ConverTypeToString(type)) as GameObject;
+		GameObject enemyNormal = Resources.Load("Prefab/Units/Enemy/"+ConvertTypeToString(type)) as GameObject;
 		enemyNormal.GetComponent<EnemyUnitController>().armor = helmet;
 		return enemyNormal;
 	}
@@ -25,7 +25,7 @@ public class EnemysFactory : MonoBehaviour {
 	/// An unknown type gives an empty name, so the load can return null and reading its component
 	/// would throw.
 	/// </summary>
-	private string ConverTypeToString(int type){
+	private string ConvertTypeToString(int type){
 		switch(type){
 		case BIG_HEAD:
 			return "Bighead";

@@ -372,9 +372,9 @@ public class GameController : MonoBehaviour
 		touchType = TOUCH_NONE;
 	}
 	
-	void OnScale(Vector2 fisrtPoint, Vector2 secondPoint)
+	void OnScale(Vector2 firstPoint, Vector2 secondPoint)
 	{
-		sceneScale.Scale(fisrtPoint, secondPoint);
+		sceneScale.Scale(firstPoint, secondPoint);
 		sceneMove.SetCurrentScale(sceneScale.getCurrentScale());
 		touchType = TOUCH_SCALE;
 	}

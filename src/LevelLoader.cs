@@ -293,7 +293,7 @@ public class LevelLoader : MonoBehaviour
                     instance.transform.parent = physicObjects.transform;
                     // The unit type is pushed to the controller after instantiation because the
                     // prefab alone does not carry it.
-                    instance.GetComponent<UnitController>().SeType(type);
+                    instance.GetComponent<UnitController>().SetType(type);
                     slingshotObject.GetComponent<SlingshotController>().AddShotUnit(instance);
                 }
             }

@@ -147,11 +147,11 @@ public class SlingshotController : MonoBehaviour {
 			Vector2 v = new Vector2(lastKnownPosition.x - currentPosition.x, 
 			                        lastKnownPosition.y - currentPosition.y);
 			
-			// vLengty is at least MAX_DISTANCE inside this branch, so the division cannot be by
+			// vLength is at least MAX_DISTANCE inside this branch, so the division cannot be by
 			// zero.
-			float vLengty = Mathf.Sqrt(v.x * v.x + v.y * v.y);
-			shot.transform.position = new Vector3(MAX_DISTANCE * (v.x / vLengty) + currentPosition.x, 
-			                                      MAX_DISTANCE * (v.y / vLengty) + currentPosition.y,
+			float vLength = Mathf.Sqrt(v.x * v.x + v.y * v.y);
+			shot.transform.position = new Vector3(MAX_DISTANCE * (v.x / vLength) + currentPosition.x, 
+			                                      MAX_DISTANCE * (v.y / vLength) + currentPosition.y,
 			                                      -0.95f);
 			lastKnownPosition = shot.transform.position;
 		} else {
@@ -189,10 +189,10 @@ public class SlingshotController : MonoBehaviour {
 		}
 		Vector2 p1 = new Vector2 (transform.position.x - 0.03f, transform.position.y + 0.35f);
 		Vector2 p2 = new Vector2 (shot.transform.position.x, shot.transform.position.y);
-		float distance2 = Vector2.Distance (p1, p2);
+		float distance = Vector2.Distance (p1, p2);
 		// Snaps into place once within 0.1 or once it has risen above the pouch, so an overshoot
 		// never leaves it moving away.
-		if ( distance2 < 0.1 || transform.position.y + 0.35f < shot.transform.position.y) {
+		if ( distance < 0.1 || transform.position.y + 0.35f < shot.transform.position.y) {
 			shot.transform.position = new Vector3 ( transform.position.x - 0.03f, 
 			                                        transform.position.y + 0.35f, 
 			                                        -1.0f);

@@ -104,7 +104,7 @@ public class UnitController : MonoBehaviour {
 		}
 	}
 	//Metodo que pegar o int Type definindo assim o tipo da animal
-	public void SeType(int unitType){
+	public void SetType(int unitType){
 		type = unitType;
 	}
 
